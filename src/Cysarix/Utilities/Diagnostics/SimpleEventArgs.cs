@@ -1,0 +1,40 @@
+using System;
+
+namespace Cysarix.Utilities.Diagnostics
+{
+	/// <summary>
+	/// Configurable event-argument-provider.
+	/// </summary>
+	/// <typeparam name="T">The type of data the <see cref="SimpleEventArgs&lt;T&gt;"/> is going to carry.</typeparam>
+	public class SimpleEventArgs<T> : EventArgs where T : struct
+	{
+		#region Private
+		private T m_data;
+		#endregion
+
+		/// <summary>
+		/// Gets or sets the data associated with EventArg.
+		/// </summary>
+		/// <value>The data stored in the arguments.</value>
+		public T Data
+		{
+			get
+			{
+				return m_data;
+			}
+			set
+			{
+				m_data = value;
+			}
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="SimpleEventArgs&lt;T&gt;"/> class.
+		/// </summary>
+		/// <param name="data">The data.</param>
+		public SimpleEventArgs(T data)
+		{
+			m_data = data;
+		}
+    }
+}
