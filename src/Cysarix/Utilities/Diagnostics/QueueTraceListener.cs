@@ -68,6 +68,8 @@ namespace Cysarix.Utilities.Diagnostics
 				if (lines.Length == 0) return;
 				LinkedListNode<string> node = m_messages.Last;
 				node.Value = new StringBuilder(node.Value).Append(lines[0]).ToString();
+				// Further lines follow, so the first piece completes the open line.
+				if (lines.Length > 1) WriteLine(string.Empty);
 				for (int i = 1, l = lines.Length; i < l; i++)
 				{
 					// WriteLine retakes the same lock, which is allowed because Monitor locks are
@@ -87,7 +89,7 @@ namespace Cysarix.Utilities.Diagnostics
 			lock (m_messages)
 			{
 				// Remove oldest message if count exceeds limit
-				if (m_messages.Count > 1001) m_messages.RemoveFirst();
+				if (m_messages.Count > MaxMessages) m_messages.RemoveFirst();
 
 				node = m_messages.Last;
 				node.Value = new StringBuilder(node.Value).Append(message).ToString();
@@ -105,9 +107,10 @@ namespace Cysarix.Utilities.Diagnostics
 		public override void Close()
 		{
 			base.Close();
-			// After Clear there is no open line, and a later Write or WriteLine would find Last
-			// null.
+			// The list is left as the constructor leaves it, empty but for the open line, so a
+			// later Write or WriteLine still finds Last.
 			m_messages.Clear();
+			m_messages.AddLast(string.Empty);
 		}
 
 		/// <summary>
