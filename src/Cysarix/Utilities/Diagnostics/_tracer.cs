@@ -129,8 +129,6 @@ namespace Cysarix.Utilities.Diagnostics
 				{
 					// Log the message and parameters
 					System.Diagnostics.Trace.Write(message, BuildCategoryName(category));
-					// With null values the message is written without a line terminator, and the
-					// next trace output continues on the same line.
 					if (values != null)
 					{
 						// The braces are written as plain text, so two values "a" and 5 produce "
@@ -138,6 +136,11 @@ namespace Cysarix.Utilities.Diagnostics
 						System.Diagnostics.Trace.Write(" {parameters:");
 						System.Diagnostics.Trace.Write(String.Join(", ", parameters));
 						System.Diagnostics.Trace.WriteLine("}");
+					}
+					else
+					{
+						// With null values the line is completed with no parameter list.
+						System.Diagnostics.Trace.WriteLine(string.Empty);
 					}
 				}
 			}
