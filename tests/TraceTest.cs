@@ -8,8 +8,8 @@ namespace Updater.Tests
 {
 	/// <summary>
 	/// Sets the trace switch's level as a host would and reads the trace from a
-	/// <see cref="QueueTraceListener"/> in Trace.Listeners. Classes deriving from it share the
-	/// "Trace" collection, so they never run in parallel.
+	/// <see cref="QueueTraceListener"/> in Trace.Listeners. Each class deriving from it carries
+	/// [Collection("Trace")] itself (xunit does not inherit it), so they never run in parallel.
 	/// </summary>
 	public abstract class TraceTest : IDisposable
 	{
