@@ -37,6 +37,11 @@ namespace java.util.zip
             return new java.io.InputStream(entry.m_entry.Open());
         }
 
+        public void close()
+        {
+            m_archive.Dispose();
+        }
+
         private sealed class EntryEnumeration : Enumeration
         {
             private readonly ReadOnlyCollection<ZipArchiveEntry> m_entries;

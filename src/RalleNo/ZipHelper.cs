@@ -14,29 +14,39 @@ namespace RalleNo
             List<string> files = new List<string>();
 
             ZipFile zf = new ZipFile(path);
-            List<ZipEntry> zipFiles = ZipHelper.GetZipFiles(zf, FirmwareExtension);
-
-            foreach (ZipEntry zfile in zipFiles)
+            try
             {
-                // Entries with the same name resolve to the same path, so a later one overwrites
-                // an earlier one.
-                string target = GetExtractionPath(System.IO.Path.GetTempPath(), zfile.getName());
-                java.io.InputStream inputStr = zf.getInputStream(zfile);
-                FileOutputStream ostrm2 = new FileOutputStream(target);
+                List<ZipEntry> zipFiles = ZipHelper.GetZipFiles(zf, FirmwareExtension);
 
-                // Both streams are closed even when the copy throws.
-                try
+                foreach (ZipEntry zfile in zipFiles)
                 {
-                    UnZipFileStream(inputStr, ostrm2);
+                    // Entries with the same name resolve to the same path, so a later one overwrites
+                    // an earlier one.
+                    string target = GetExtractionPath(System.IO.Path.GetTempPath(), zfile.getName());
+                    java.io.InputStream inputStr = zf.getInputStream(zfile);
+                    FileOutputStream ostrm2 = null;
+
+                    // Both streams are closed even when the output file can't be created or the copy
+                    // throws.
+                    try
+                    {
+                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target));
+                        ostrm2 = new FileOutputStream(target);
+                        UnZipFileStream(inputStr, ostrm2);
+                    }
+                    finally
+                    {
+                        if (ostrm2 != null) ostrm2.close();
+                        inputStr.close();
+                    }
+                    files.Add(target);
                 }
-                finally
-                {
-                    ostrm2.close();
-                    inputStr.close();
-                }
-                files.Add(target);
+                return files;
             }
-            return files;
+            finally
+            {
+                zf.close();
+            }
         }
 
         private static string GetExtractionPath(string baseFolder, string entryName)
