@@ -108,9 +108,12 @@ namespace Cysarix.Utilities.Diagnostics
 		{
 			base.Close();
 			// The list is left as the constructor leaves it, empty but for the open line, so a
-			// later Write or WriteLine still finds Last.
-			m_messages.Clear();
-			m_messages.AddLast(string.Empty);
+			// later Write or WriteLine still finds Last; the writers' lock keeps them out meanwhile.
+			lock (m_messages)
+			{
+				m_messages.Clear();
+				m_messages.AddLast(string.Empty);
+			}
 		}
 
 		/// <summary>
