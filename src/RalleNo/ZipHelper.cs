@@ -16,27 +16,27 @@ namespace RalleNo
             ZipFile zf = new ZipFile(path);
             try
             {
-                List<ZipEntry> zipFiles = ZipHelper.GetZipFiles(zf, FirmwareExtension);
+                List<ZipEntry> zipFiles = GetZipFiles(zf, FirmwareExtension);
 
                 foreach (ZipEntry zfile in zipFiles)
                 {
                     // Entries with the same name resolve to the same path, so a later one overwrites
                     // an earlier one.
                     string target = GetExtractionPath(System.IO.Path.GetTempPath(), zfile.getName());
-                    java.io.InputStream inputStr = zf.getInputStream(zfile);
-                    FileOutputStream ostrm2 = null;
+                    InputStream inputStr = zf.getInputStream(zfile);
+                    FileOutputStream outputStr = null;
 
                     // Both streams are closed even when the output file can't be created or the copy
                     // throws.
                     try
                     {
                         System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target));
-                        ostrm2 = new FileOutputStream(target);
-                        UnZipFileStream(inputStr, ostrm2);
+                        outputStr = new FileOutputStream(target);
+                        UnZipFileStream(inputStr, outputStr);
                     }
                     finally
                     {
-                        if (ostrm2 != null) ostrm2.close();
+                        if (outputStr != null) outputStr.close();
                         inputStr.close();
                     }
                     files.Add(target);
@@ -77,11 +77,11 @@ namespace RalleNo
         public static void UnZipFileStream(InputStream stream, OutputStream stream2)
         {
             int len = 0;
-            sbyte[] by = new sbyte[8000];
+            sbyte[] buffer = new sbyte[8000];
             // read returns -1 only at end of stream, so the loop ends there.
-            while ((len = stream.read(by)) >= 0)
+            while ((len = stream.read(buffer)) >= 0)
             {
-                stream2.write(by, 0, len);
+                stream2.write(buffer, 0, len);
             }
         }
 
